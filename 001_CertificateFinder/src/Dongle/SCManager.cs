@@ -9,6 +9,7 @@ using tr.gov.tubitak.uekae.esya.api.common.crypto;
 using System.Security.Cryptography;
 using System.Runtime.CompilerServices;
 using CertificateFinder;
+using TALRITEC.Models;
 namespace Dongle
 {
     public class SCManager
@@ -216,6 +217,9 @@ namespace Dongle
         #endregion
         
     }
+}
+namespace TALRITEC.Models
+{
     public struct Terminal
     {
         public decimal index { get; set; }

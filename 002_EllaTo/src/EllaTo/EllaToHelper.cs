@@ -578,7 +578,7 @@ namespace EllaTo
         {
             string[] terminalNames = SCManager.GetTerminals();
 
-            return null;
+            return terminalNames.Select((name, index) => new TerminalListesi { index = index, terminal_name = name }).ToList();
         }
 
         private static EllaToResult SelectTerminal(string tc)

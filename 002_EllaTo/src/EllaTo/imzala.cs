@@ -24,7 +24,7 @@ using System.Reflection;
 using tr.gov.tubitak.uekae.esya.api.common.util;
 using WebSockets;
 using WebSockets.Models;
-using ImzaEnums;
+using static EllaTo.ImzaEnums;
 
 namespace EllaTo
 {

@@ -244,7 +244,7 @@ namespace EllaTo
 
                 // Signing runs only when the pin is not "0" and a certificate lookup has been
                 // made; otherwise the PIN is reset to "0".
-                if (imzala.pin != "0" && sert != -1)
+                if (PIN_SMARTCARD != "0" && sert != -1)
                 {
                     bytesSent = PdfImzala(byts, es);
                 }
@@ -287,11 +287,12 @@ namespace EllaTo
             signature.sign(signer);
 
             // Write to stream
-            container.write(stream);
+            MemoryStream imzali = new MemoryStream();
+            container.write(imzali);
 
 
             //Byte array sonucu cevirici
-            byte[] sonucData = ReadFully(stream);
+            byte[] sonucData = imzali.ToArray();
             
 
             return sonucData;
