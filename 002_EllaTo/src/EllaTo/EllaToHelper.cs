@@ -216,7 +216,7 @@ namespace EllaTo
             {
                 talritecFolder = tempFolder + zaman;
             }
-            Directory.CreateDirectory(talritecFolder);
+            Directory.CreateDirectory(talritecFolder.Replace('\\', Path.DirectorySeparatorChar));
             var batFile = "C:\\melvera\\hastane\\forms\\e_imzaj\\" + zaman + ".bat";
             if (proui)
             {
