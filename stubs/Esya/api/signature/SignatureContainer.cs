@@ -2,6 +2,7 @@
 // through iTextSharp.LGPLv2.Core and SignedCms.
 using System;
 using System.IO;
+using System.Security.Cryptography;
 using System.Security.Cryptography.Pkcs;
 using System.Security.Cryptography.X509Certificates;
 using iTextSharp.text.pdf;
@@ -53,7 +54,7 @@ namespace tr.gov.tubitak.uekae.esya.api.signature
             while ((okunan = aralik.Read(tampon, 0, tampon.Length)) > 0)
                 imzalanan.Write(tampon, 0, okunan);
             SignedCms cms = new SignedCms(new ContentInfo(imzalanan.ToArray()), true);
-            CmsSigner imzaci = new CmsSigner(aAnahtar) { IncludeOption = X509IncludeOption.EndCertOnly };
+            CmsSigner imzaci = new CmsSigner(aAnahtar) { IncludeOption = X509IncludeOption.EndCertOnly, DigestAlgorithm = new Oid("2.16.840.1.101.3.4.2.1") };
             imzaci.SignedAttributes.Add(new Pkcs9SigningTime(aZaman));
             cms.ComputeSignature(imzaci, false);
 
