@@ -14,13 +14,11 @@ namespace tr.gov.tubitak.uekae.esya.api.smartcard.pkcs11
 {
     public class P11SmartCard : IBaseSmartCard
     {
-        private readonly CardType mCardType;
         private string mKart;
         private X509Certificate2 mAnahtar;
 
         public P11SmartCard(CardType aCardType)
         {
-            mCardType = aCardType;
         }
 
         public void openSession(long aSlotId)
