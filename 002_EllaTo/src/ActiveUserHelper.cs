@@ -93,6 +93,8 @@ using System.Runtime.InteropServices;
                     WTSFreeMemory(buffer);
                     return rValue;
                 }
+                else
+                    WTSFreeMemory(buffer);
 
             return String.Empty;
         }

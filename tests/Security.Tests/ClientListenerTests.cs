@@ -39,14 +39,18 @@ namespace Security.Tests
             Assert.Equal(2, tree.Nodes[0].Nodes.Count);
             Assert.Equal("CN=AYSE KAYA, SERIALNUMBER=10987654321, C=TR", tree.Nodes[0].Nodes[1].Nodes[0].Text);
             Assert.Equal(System.Drawing.Color.PaleGreen, tree.BackColor);
-
-            Tikla(chooser, "Sertifikaları Listele Alter");
-            Assert.Contains("->Sertifika Aranıyor=0 -> Çıkış Kodu 0", Pano());
             chooser.Close();
 
             DongleStatics.Terminals = new List<Terminal> { new Terminal { name = "kartsız", certificates = new List<TerminalCertificate>() } };
             using (DongleChooser red = new DongleChooser())
-                Assert.Equal(System.Drawing.Color.PaleVioletRed, red.Controls.OfType<TreeView>().Single().BackColor);
+            {
+                TreeView agac = red.Controls.OfType<TreeView>().Single();
+                Assert.Equal(System.Drawing.Color.PaleVioletRed, agac.BackColor);
+                Tikla(red, "Sertifikaları Listele Alter");
+                Assert.Contains("->Sertifika Aranıyor=0 -> Çıkış Kodu 0", Pano());
+                Assert.Equal(2, agac.Nodes[0].Nodes.Count);
+                Assert.Equal(System.Drawing.Color.PaleGreen, agac.BackColor);
+            }
             DongleStatics.Terminals = null;
         }
 
@@ -113,9 +117,13 @@ namespace Security.Tests
             JObject dogru = Ortam.Gonder("/?method=0&tc=12345678901", "{\"type\":\"imzala\",\"pin\":\"" + Ortam.Pin + "\",\"packageData\":\"abc\"}");
             Assert.Equal(0, (int)dogru["ResultType"]);
             Assert.Contains("Pin sonucuTrue", Pano());
-            string bat = Directory.GetFiles(Path.Combine("C:", "melvera", "hastane", "temp", "ExeSign"), "*.bat", SearchOption.AllDirectories).OrderBy(File.GetLastWriteTimeUtc).Last();
-            Assert.Contains("ProUI.exe \"[PARAMETERS][CERTIFICATE_B64]", File.ReadAllText(bat));
-            Assert.Contains("[SERIALNUMBER]12345678901[/SERIALNUMBER]", File.ReadAllText(bat));
+            string klasor = Directory.GetDirectories(Path.Combine("C:", "melvera", "hastane", "temp", "ExeSign")).OrderBy(File.GetLastWriteTimeUtc).Last();
+            Assert.True(File.Exists(Path.Combine(klasor, "source.txt")));
+            Assert.Empty(Directory.GetFiles(klasor, "*.bat"));
+
+            JObject tcsiz = Ortam.Gonder("/?method=0", "{\"type\":\"imzala\",\"pin\":\"0000\",\"packageData\":\"abc\"}");
+            Assert.Equal("-301", (string)tcsiz["ResultData"]);
+            Ortam.TekOkuyucuIle(() => Assert.Equal("Girdiğiniz pin hatalı, lütfen kontrol ediniz.xx", (string)Ortam.Gonder("/?method=0", "{\"type\":\"imzala\",\"pin\":\"0000\",\"packageData\":\"abc\"}")["ResultMesaj"]));
         }
     }
 }

@@ -41,10 +41,38 @@ namespace Security.Tests
             Assert.Equal("CN=AHMET YILMAZ, SERIALNUMBER=12345678901, C=TR", (string)kart["KartBilgisi"]);
             Assert.Equal("12345678901", (string)kart["KimlikNo"]);
             Assert.Equal("AHMET YILMAZ", (string)kart["AdSoyad"]);
+            string ikinci = Path.Combine("kartlar", "ACS ACR38U 00", "ZZ.cer");
+            File.Copy(Path.Combine("kartlar", "ACS ACR38U 01", "AYSE_KAYA.cer"), ikinci);
+            try
+            {
+                Assert.Equal("AYSE KAYA", (string)JArray.Parse(imzala.getKartBilgileri())[1]["AdSoyad"]);
+            }
+            finally
+            {
+                File.Delete(ikinci);
+            }
             Assert.Equal("12345678901", imzala.Vendor());
             Assert.Equal("12345678901", imzala.Vendor2());
             Assert.Equal("0", (string)JArray.Parse(imzala.CheckCardFromTcNo("12345678901"))[0]["SONUC_KODU"]);
             Assert.Equal("1", (string)JArray.Parse(imzala.CheckCardFromTcNo("10987654321"))[0]["SONUC_KODU"]);
+        }
+
+        [Fact]
+        public void SetPin_pini_konsola_yazmaz()
+        {
+            TextWriter konsol = Console.Out;
+            StringWriter yazilan = new StringWriter();
+            Console.SetOut(yazilan);
+            try
+            {
+                imzala.SetPin("set pin 135790");
+            }
+            finally
+            {
+                Console.SetOut(konsol);
+            }
+            Assert.Equal("135790", imzala.pin);
+            Assert.DoesNotContain("135790", yazilan.ToString());
         }
 
         [Fact]

@@ -73,5 +73,22 @@ namespace Security.Tests
                 Directory.Delete(bos);
             }
         }
+
+        /// <summary>Runs the body with the second reader taken out and no terminal list cached.</summary>
+        public static void TekOkuyucuIle(Action govde)
+        {
+            string ikinci = Path.Combine("kartlar", "ACS ACR38U 01");
+            Directory.Move(ikinci, "ACS ACR38U 01");
+            DongleStatics.Terminals = null;
+            try
+            {
+                govde();
+            }
+            finally
+            {
+                Directory.Move("ACS ACR38U 01", ikinci);
+                DongleStatics.Terminals = null;
+            }
+        }
     }
 }

@@ -23,9 +23,9 @@ namespace Security.Tests
             return Convert.ToBase64String(pdf.ToArray());
         }
 
-        private static JObject Imzala(string pin, string extension = null)
+        private static JObject Imzala(string pin, string extension = null, string sertifika = "0")
         {
-            JObject istek = new JObject { ["type"] = "imzala", ["pin"] = pin, ["sertifika"] = "0", ["packageData"] = Pdf(), ["encoded"] = "1", ["extension"] = extension };
+            JObject istek = new JObject { ["type"] = "imzala", ["pin"] = pin, ["sertifika"] = sertifika, ["packageData"] = Pdf(), ["encoded"] = "1", ["extension"] = extension };
             return Ortam.Gonder("/pdf", istek.ToString());
         }
 
@@ -47,6 +47,7 @@ namespace Security.Tests
             JObject yanlis = Imzala("000000");
             Assert.Equal(0, (int)yanlis["ResultType"]);
             Assert.Contains("PIN hatalı", (string)yanlis["ResultMesaj"]);
+            Assert.Equal(0, (int)Imzala(Ortam.Pin, sertifika: "1")["ResultType"]);
         }
 
         [Fact]
@@ -62,6 +63,7 @@ namespace Security.Tests
         public void Get_sertifika_ve_download()
         {
             Assert.Equal("-301", (string)Ortam.Gonder("/pdf", "{\"type\":\"get sertifika\"}")["ResultData"]);
+            Ortam.TekOkuyucuIle(() => Assert.Equal(Environment.NewLine + "AHMET YILMAZ", (string)Ortam.Gonder("/pdf", "{\"type\":\"get sertifika\"}")["ResultData"]));
 
             string xml = EllaToHelper.setImzala("0", Ortam.Pin, "<recete/>").ResultData;
             JObject indir = Ortam.Gonder("/pdf", new JObject { ["type"] = "download", ["packageData"] = xml }.ToString());

@@ -29,9 +29,7 @@ namespace Dongle
         {
             List<Terminal> list = new List<Terminal>();
             string[] terminals  = SmartOp.getCardTerminals();
-            // terminals.Length is read before the null check below, so a null array from
-            // getCardTerminals throws here instead of being skipped.
-            form.writeLog(string.Format("{0} adet terminal bulundu",terminals.Length ));
+            form.writeLog(string.Format("{0} adet terminal bulundu",terminals?.Length ?? 0));
             if (terminals != null && terminals.Length > 0)
             {
                 // Zero-based position in the terminal array; the log shows it one-based.
@@ -59,8 +57,7 @@ namespace Dongle
         }
          /// <summary>
          /// Any failure is logged and swallowed; the caller gets whatever certificates were
-         /// collected before it. closeSession is skipped on failure, so a session opened before the
-         /// error stays open.
+         /// collected before it. The session is closed either way.
          /// </summary>
          private static List<TerminalCertificate> GetSmarCardCertificates(IBaseSmartCard bsc, long slotID,out string serial)
         {
@@ -124,12 +121,14 @@ namespace Dongle
                         result.Add(tc2);
                     }
                 }
-                bsc.closeSession();
-
             }
             catch (Exception ex)
             {
                 form.writeLog("Hata(GetSmarCardCertificates):" + ex.ToString());
+            }
+            finally
+            {
+                bsc.closeSession();
             }
               
             return result;
@@ -170,9 +169,15 @@ namespace Dongle
                  
                  IBaseSmartCard akisSmartCard = new P11SmartCard(pair.getmObj2());
                  akisSmartCard.openSession(pair.getmObj1());
-                 akisSmartCard.login(pin);
-                 akisSmartCard.logout();
-                 akisSmartCard.closeSession();
+                 try
+                 {
+                     akisSmartCard.login(pin);
+                     akisSmartCard.logout();
+                 }
+                 finally
+                 {
+                     akisSmartCard.closeSession();
+                 }
              }
              catch (Exception ex)
              {

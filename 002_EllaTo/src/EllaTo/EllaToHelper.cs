@@ -175,7 +175,7 @@ namespace EllaTo
             result = imzala.GetTerminalList();
             // The cast assumes ResultObject holds a List<TerminalListesi>. Any other type throws
             // InvalidCastException here, outside the try block.
-            if (result.ResultType == ImzaEnums.ResultStatus.Basarili && result.ResultObject != null && ((List<TerminalListesi>)(result.ResultObject)).Count > 0)
+            if (result.ResultType == ImzaEnums.ResultStatus.Basarili && result.ResultObject != null && ((List<TerminalListesi>)(result.ResultObject)).Count > 1)
             {
                 if (terminal_index == (decimal)gelenDegerimiz)
                 {
@@ -243,7 +243,18 @@ namespace EllaTo
             }
             result.ResultData = "";
             // A matched call puts a single Terminal in ResultObject, but a "-1" call puts a
-            // List<Terminal> there, so this cast throws unless tc names a serial number.
+            // List<Terminal> there; that one is used only when it holds a single terminal.
+            if (result.ResultObject is List<Terminal> terminaller)
+            {
+                if (terminaller.Count > 1)
+                {
+                    result.ResultMesaj = "Birden fazla cihaz takılı olduğu için cihaz bilgisi göndermelisiniz!";
+                    result.ResultType = ImzaEnums.ResultStatus.Hatali;
+                    result.ResultData = "-301";
+                    return result;
+                }
+                result.ResultObject = terminaller[0];
+            }
             var terminal = (Terminal)result.ResultObject;
             var pinTest = SCManager.CheckPin(terminal.name, pin);
             ClientListener.ListenerInstance.WriteBoardMessage("Pin sonucu" + pinTest.ToString());
@@ -296,11 +307,19 @@ namespace EllaTo
             File.WriteAllText(batFile, sBat);
             ProcessStartInfo start = new ProcessStartInfo(batFile);
             start.WindowStyle = ProcessWindowStyle.Hidden;
-            Process process = new Process();
+            using Process process = new Process();
             process.StartInfo = start;
-            process.Start();
-            // Blocks the calling thread until the batch and the tool exit, with no timeout.
-            process.WaitForExit();
+            try
+            {
+                process.Start();
+                // Blocks the calling thread until the batch and the tool exit, with no timeout.
+                process.WaitForExit();
+            }
+            finally
+            {
+                // The batch text holds the PIN, so it is removed once the tool has run.
+                File.Delete(batFile.Replace('\\', Path.DirectorySeparatorChar));
+            }
             if (process.ExitCode == 0)
             {
                 var data2 = File.ReadAllText(signedfileb64);
@@ -319,9 +338,9 @@ namespace EllaTo
             }
             else
             {
-                // On a non-zero exit code, result still holds the SelectTerminal success values
-                // with an empty ResultData.
-                System.Windows.Forms.MessageBox.Show(process.ExitCode.ToString());
+                result.ResultMesaj = "İmzalama işlemi " + process.ExitCode + " çıkış kodu ile sonlandı!";
+                result.ResultType = ImzaEnums.ResultStatus.Hatali;
+                ClientListener.ListenerInstance.WriteBoardMessage(result.ResultMesaj);
             }
 
             return result;
@@ -554,7 +573,8 @@ namespace EllaTo
             }
             catch (Exception Ex)
             {
-
+                result.ResultType = ImzaEnums.ResultStatus.Hatali;
+                result.ResultMesaj = Ex.ToString();
             }
 
             return result;
@@ -569,7 +589,8 @@ namespace EllaTo
             }
             catch (Exception Ex)
             {
-
+                result.ResultType = ImzaEnums.ResultStatus.Hatali;
+                result.ResultMesaj = Ex.ToString();
             }
             return result;
         }
@@ -597,7 +618,7 @@ namespace EllaTo
                 var terminalCount = SCManager.GetTerminals().Length;
                 if (terminalCount == 1)
                 {
-                    SCManager.GetTerminalList();
+                    DongleStatics.Terminals = SCManager.GetTerminalList();
                 }
 
                 result.ResultMesaj = "Lütfen önce TALRITEC arayüzünden dongle listesini oluşturunuz.";
@@ -608,9 +629,8 @@ namespace EllaTo
             
             if (tc != "-1")
             {
-                // Find on certificates returns null when no serial matches, so dereferencing
-                // .serialnumber throws for any terminal without that serial. Likewise, matched is
-                // null when no terminal matches.
+                // Terminal and TerminalCertificate are structs, so Find gives an empty value with
+                // null fields when no serial matches, and matched.name is then null.
                 var matched = DongleStatics.Terminals.Find(terminal => terminal.certificates.Find(cert => cert.serialnumber == tc).serialnumber == tc);
                 if (string.IsNullOrEmpty(matched.name))
                 {

@@ -35,11 +35,10 @@ namespace EllaTo
             {
                 // Creating the StreamWriter replaces any existing file.
                 tw = new System.IO.StreamWriter(fileName);
-                // The values are joined in as they are, without XML escaping, and the time uses
-                // the current culture's format.
+                // The values are XML-escaped, and the time uses the current culture's format.
                 textToWrite = "<sonucXML>"
-                            + "<sonucKod>" + resultCode + "</sonucKod>"
-                            + "<sonucMesaj>" + resultMessage + "</sonucMesaj>"
+                            + "<sonucKod>" + System.Security.SecurityElement.Escape(resultCode) + "</sonucKod>"
+                            + "<sonucMesaj>" + System.Security.SecurityElement.Escape(resultMessage) + "</sonucMesaj>"
                             + "<sonucZaman>" + DateTime.Now.ToString() + "</sonucZaman>"
                             + "</sonucXML>";
                 tw.WriteLine(textToWrite);

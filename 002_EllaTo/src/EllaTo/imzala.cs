@@ -60,7 +60,7 @@ namespace EllaTo
                 // PIN. Input shorter than eight characters throws, the catch runs and pin keeps
                 // its earlier value.
                 pin = pinx.Substring(8, pinx.Length - 8);
-                Console.WriteLine("Pin Set Edildi:" + pin.ToString());
+                Console.WriteLine("Pin Set Edildi");
             }
             catch
             {
@@ -161,14 +161,13 @@ namespace EllaTo
             try
             {
                 Boolean signFlag = TestConstants.getCheckQCStatement();
-                // Without a certificate from the caller, the one picked by getSignatureCertificate
-                // is used, not the one chosen by index in sert.
+                // Without a certificate from the caller, the one chosen by index in sert is used;
+                // a sert below 0 (none chosen, or -2 for a failed lookup) has no certificate, so
+                // the catch reports it and nothing is signed.
                 if (es == null)
                 {
-                    es = SmartCardManager.getInstance().getSignatureCertificate(signFlag, !signFlag);
+                    es = new ECertificate(SmartCardManager.getInstance().getSignatureCertificate2(signFlag, !signFlag)[sert]);
                 }
-                // A sert of -2 also passes this test, so a failed certificate lookup does not
-                // block signing.
                 if (pin != "0" && sert != -1)
                 {
                     BESSign imzali = new BESSign();
@@ -279,21 +278,22 @@ namespace EllaTo
             }
             catch (XMLSignatureException se)
             {
+                Console.WriteLine(se.ToString());
             }
             catch (LoginException le)
             {
+                Console.WriteLine(le.ToString());
             }
             catch (Exception e)
             {
+                Console.WriteLine(e.ToString());
             }
-            // Every exception is caught without a trace, so a failure of any kind returns null and
-            // the caller cannot tell why.
+            // A failure of any kind returns null; its cause is written to the console.
             return bytesToSend;
         }
         /// <summary>
-        /// Returns a JSON-like array with one object per certificate holding the full subject,
-        /// SERIALNUMBER and CN. No comma is written between objects, so two or more certificates
-        /// give text that is not a valid JSON array. Values are inserted unescaped.
+        /// Returns a JSON array with one object per certificate holding the full subject,
+        /// SERIALNUMBER and CN.
         /// </summary>
         public static String getKartBilgileri()
         {
@@ -324,7 +324,7 @@ namespace EllaTo
                         if (nox > -1) { name = lp.Substring(nox + 3); }
                         if (nmx > -1) { num = lp.Substring(nmx + 13); }
                     }
-                    msg3 += "{ \"KartBilgisi\" :\"" + String + "\", \"KimlikNo\":\"" + num + "\" ,\"AdSoyad\":\"" + name + "\"}";
+                    msg3 += (msg3 == "[" ? "" : ",") + "{ \"KartBilgisi\" :" + JsonConvert.ToString(String) + ", \"KimlikNo\":" + JsonConvert.ToString(num) + " ,\"AdSoyad\":" + JsonConvert.ToString(name) + "}";
                 }
             }
             msg3 += "]";

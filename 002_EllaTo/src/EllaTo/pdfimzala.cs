@@ -47,7 +47,7 @@ namespace EllaTo
                 // The first 8 characters are dropped and the rest is taken as the PIN, so "set pin
                 // 1234" gives "1234".
                 PIN_SMARTCARD = pinx.Substring(8, pinx.Length - 8);                
-                Console.WriteLine("Pin Set Edildi:" + PIN_SMARTCARD.ToString());
+                Console.WriteLine("Pin Set Edildi");
             }
             catch
             {
@@ -138,15 +138,13 @@ namespace EllaTo
             Context context = new Context();
 
 
-            // Tc1 is built here but never given to the context.
             TimestampConfig tc1 = new TimestampConfig(Host, User, Pass, algx);
+            config.setTimestampConfig(tc1);
             context.setConfig(config);
 
 
 
 
-            // The same memory stream is read as input and written as output, so ReadFully starts
-            // reading from wherever the stream's position is after the write.
             System.IO.Stream stream = new MemoryStream(dosyaData);
             SignatureContainer container = SignatureFactory.readContainer(SignatureFormat.PAdES, stream, context);
 
@@ -164,12 +162,16 @@ namespace EllaTo
             // Sign document
             signature.sign(signer);
 
+            // The time stamp from the configured server makes it ES_T.
+            signature.upgrade(SignatureType.ES_T);
+
             // Write to stream
-            container.write(stream);
+            MemoryStream imzali = new MemoryStream();
+            container.write(imzali);
 
 
             //Byte array sonucu cevirici
-            byte[] test = ReadFully(stream);
+            byte[] test = imzali.ToArray();
 
 
 
@@ -186,6 +188,7 @@ namespace EllaTo
 
 
             TimestampConfig tc1 = new TimestampConfig(Host, User, Pass, algx);
+            config.setTimestampConfig(tc1);
             context.setConfig(config);
 
 
@@ -212,11 +215,12 @@ namespace EllaTo
             signature.upgrade(SignatureType.ES_A);
 
             // Write to stream
-            container.write(stream);
+            MemoryStream imzali = new MemoryStream();
+            container.write(imzali);
 
 
             //Byte array sonucu cevirici
-            byte[] test = ReadFully(stream);
+            byte[] test = imzali.ToArray();
 
 
 
@@ -232,14 +236,14 @@ namespace EllaTo
             try {
 
 
-                // When no certificate is passed in, the same qc rule is used to pick one from the
-                // card.
+                // When no certificate is passed in, the one at index sert in the card's list (the
+                // same qc rule) is used; a sert below 0 has none, and the catch reports it.
                 bool qc = TestConstants.getCheckQCStatement();
                 // Get document to be signed
                 
                 if (es == null)
                 {
-                    es = SmartCardManager.getInstance().getSignatureCertificate(qc, !qc);
+                    es = new ECertificate(SmartCardManager.getInstance().getSignatureCertificate2(qc, !qc)[sert]);
                 }
 
                 // Signing runs only when the pin is not "0" and a certificate lookup has been

@@ -85,9 +85,8 @@ namespace TALRITEC
         private void button3_Click(object sender, EventArgs e)
         {
             decimal x = default(decimal);
-            // This stores the new list but does not redraw the tree. A later constructor shows it
-            // if the list is non-empty.
             DongleStatics.Terminals = tr.gov.tubitak.uekae.esya.api.cmssignature.example.util.SCManager.StartCertificateFinder(x);
+            SetTree(DongleStatics.Terminals);
         }
 
         protected override void Dispose(bool disposing)

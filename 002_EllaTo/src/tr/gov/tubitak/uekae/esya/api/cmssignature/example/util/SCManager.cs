@@ -66,7 +66,7 @@ namespace tr.gov.tubitak.uekae.esya.api.cmssignature.example.util
             start.WindowStyle = System.Diagnostics.ProcessWindowStyle.Hidden; // Gui olmadan çalıştır.
 
             // var terminals = SmartOp.getCardTerminals(); şeklinde command satırında çalıştırdığın method, aşağıda process olarak çalıştırılıyor.
-            System.Diagnostics.Process process = new System.Diagnostics.Process();
+            using System.Diagnostics.Process process = new System.Diagnostics.Process();
             process.StartInfo = start;
             process.Start();
             TALRITEC.ClientListener.ListenerInstance.WriteBoardMessage($"->Sertifika Aranıyor={num} -> Başlatıldı, bitmesi bekleniyor");
@@ -109,16 +109,17 @@ namespace tr.gov.tubitak.uekae.esya.api.cmssignature.example.util
 
         /// <summary>
         /// False when nothing was parsed although readers are attached now, or when any terminal
-        /// has no certificates. An empty list with no readers attached counts as valid.
+        /// has no certificates. An empty list with no readers attached counts as valid, and a null
+        /// list counts as empty.
         /// </summary>
         public static bool validateCertCount(List<Terminal> terminals)
         {
             bool result = true;
-            if (terminals.Count < 1 &&  GetTerminals().Length != 0)
+            if ((terminals?.Count ?? 0) < 1 &&  GetTerminals().Length != 0)
             {
                 result = false;
             }
-            foreach (Terminal terminal in terminals)
+            foreach (Terminal terminal in terminals ?? new List<Terminal>())
             {
                 if (terminal.certificates.Count < 1)
                 {
@@ -140,7 +141,7 @@ namespace tr.gov.tubitak.uekae.esya.api.cmssignature.example.util
 
             var strTerminals = SmartOp.getCardTerminals();
 
-            TALRITEC.ClientListener.ListenerInstance.WriteBoardMessage($"{strTerminals.Length} adet terminal bulundu");
+            TALRITEC.ClientListener.ListenerInstance.WriteBoardMessage($"{strTerminals?.Length ?? 0} adet terminal bulundu");
 
             if (strTerminals != null && strTerminals.Length != 0)
             {
@@ -244,12 +245,14 @@ namespace tr.gov.tubitak.uekae.esya.api.cmssignature.example.util
                     list.Add(Tc);
 
                 }
-
-                bsc.closeSession();
             }
             catch (Exception e)
             {
                 TALRITEC.ClientListener.ListenerInstance.WriteBoardMessage("Hata(GetSmarCardCertificates):"+e.ToString());
+            }
+            finally
+            {
+                bsc.closeSession();
             }
             return list;
         }
@@ -295,9 +298,15 @@ namespace tr.gov.tubitak.uekae.esya.api.cmssignature.example.util
                 long slotid = sandt.getmObj1();
                 IBaseSmartCard bsc = new P11SmartCard(cardType);
                 bsc.openSession(slotid);
-                bsc.login(pin);
-                bsc.logout();
-                bsc.closeSession();
+                try
+                {
+                    bsc.login(pin);
+                    bsc.logout();
+                }
+                finally
+                {
+                    bsc.closeSession();
+                }
             }
             catch (Exception e)
             {

@@ -124,12 +124,14 @@ namespace tr.gov.tubitak.uekae.esya.api.cmssignature.example.util
                     list.Add(Tc);
 
                 }
-
-                bsc.closeSession();
             }
             catch (Exception e)
             {
                 Console.WriteLine(e.ToString());
+            }
+            finally
+            {
+                bsc.closeSession();
             }
             return list;
         }
@@ -170,9 +172,15 @@ namespace tr.gov.tubitak.uekae.esya.api.cmssignature.example.util
                 long slotid = sandt.getmObj1();
                 IBaseSmartCard bsc = new P11SmartCard(cardType);
                 bsc.openSession(slotid);
-                bsc.login(pin);
-                bsc.logout();
-                bsc.closeSession();
+                try
+                {
+                    bsc.login(pin);
+                    bsc.logout();
+                }
+                finally
+                {
+                    bsc.closeSession();
+                }
             }
             catch (Exception e)
             {
@@ -202,16 +210,22 @@ namespace tr.gov.tubitak.uekae.esya.api.cmssignature.example.util
                     long slotid = sandt.getmObj1();
                     IBaseSmartCard bsc = new P11SmartCard(cardType);
                     bsc.openSession(slotid);
-                    String cardsn = StringUtil.ToString(bsc.getSerial());
-                    List<byte[]> signCerts = bsc.getSignatureCertificates();
-                    string subject = "";
-                    foreach (byte[] signCert in signCerts)
+                    try
                     {
-                        ECertificate cert = new ECertificate(signCert);
-                        subject = cert.getSubject().stringValue();
+                        String cardsn = StringUtil.ToString(bsc.getSerial());
+                        List<byte[]> signCerts = bsc.getSignatureCertificates();
+                        string subject = "";
+                        foreach (byte[] signCert in signCerts)
+                        {
+                            ECertificate cert = new ECertificate(signCert);
+                            subject = cert.getSubject().stringValue();
+                        }
+                        terminalsWithCert[i] = item + " *** " + cardsn + " *** " + subject;
                     }
-                    bsc.closeSession();
-                    terminalsWithCert[i] = item + " *** " + cardsn + " *** " + subject;
+                    finally
+                    {
+                        bsc.closeSession();
+                    }
                 }
                 return terminalsWithCert;
             }
