@@ -4,7 +4,7 @@
 # validation policy that trusts the demo root, and the test certificates (expired, untrusted).
 set -euo pipefail
 cd "$(dirname "$0")"
-kok=../../002_EllaTo/src/config/certval-policy-test.xml
+kok=../../src/EllaTo/config/certval-policy-test.xml
 veri=../../tests/Security.Tests/veri
 t=$(mktemp -d); trap 'rm -rf "$t"' EXIT
 openssl req -x509 -newkey rsa:2048 -nodes -keyout $t/kok.key -out $t/kok.pem -days 3650 -sha256 \
