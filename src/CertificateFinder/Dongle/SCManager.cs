@@ -21,9 +21,7 @@ namespace Dongle
         public static CertificateFinder.Form1 form;
         public static string[] GetTerminals()
         {
-            
-            string[] names = SmartOp.getCardTerminals();
-            return names;
+            return SmartOp.getCardTerminals();
         }
         public static List<Terminal> GetTerminalList(bool testNotFound)
         {
@@ -33,8 +31,7 @@ namespace Dongle
             if (terminals != null && terminals.Length > 0)
             {
                 // Zero-based position in the terminal array; the log shows it one-based.
-                decimal index;
-                index = 0;
+                decimal index = 0;
                 foreach (string terminal in terminals)
                 {
                     form.writeLog(String.Format("{0} - {1}", index + 1, terminal));
@@ -89,25 +86,23 @@ namespace Dongle
                         
                         foreach (string s in split)
                         {
-                             int i = 0;
-                            int z = 0;
                             // Offset 3 skips "CN=". A subject value holding an escaped comma is
                             // split at that comma, so the name keeps only the text before it.
-                            z = s.IndexOf("CN=");
+                            int cnIndex = s.IndexOf("CN=");
                             // Offset 13 skips the 13 characters of "SERIALNUMBER=", so
                             // "SERIALNUMBER=12345" yields "12345". Both the name and ID checks run
                             // on every comma-split part, so a later match overwrites an earlier
                             // one.
-                            i = s.IndexOf("SERIALNUMBER=");
-                            if ( z > -1) name = s.Substring(z + 3);
-                            if (i > -1) tc = s.Substring(i + 13);
+                            int serialIndex = s.IndexOf("SERIALNUMBER=");
+                            if (cnIndex > -1) name = s.Substring(cnIndex + 3);
+                            if (serialIndex > -1) tc = s.Substring(serialIndex + 13);
                             
                         }
                         // The cast throws InvalidCastException if the card returns another signer
                         // type; that lands in the catch below and ends the loop for the remaining
                         // certificates.
                         SCSignerWithCertSerialNo sc = (SCSignerWithCertSerialNo)bsc.getSigner(c, Algorithms.SIGNATURE_RSA_SHA256);
-                        TerminalCertificate tc2 = new TerminalCertificate()
+                        TerminalCertificate terminalCertificate = new TerminalCertificate()
                         {
                             serialnumber = tc,
                             cn = name,
@@ -118,7 +113,7 @@ namespace Dongle
                             NotBefore=c.getNotBefore()
                         };
                         
-                        result.Add(tc2);
+                        result.Add(terminalCertificate);
                     }
                 }
             }
@@ -140,13 +135,13 @@ namespace Dongle
          /// time.
          /// </summary>
          [MethodImpl(MethodImplOptions.Synchronized)]
-         public static List<TerminalCertificate> GetTerminalCertificate(string terminalIndex,out string serial)
+         public static List<TerminalCertificate> GetTerminalCertificate(string terminalName,out string serial)
         {
             serial = "";
             List<TerminalCertificate> result = new List<TerminalCertificate>();
             try
             {
-                tr.gov.tubitak.uekae.esya.api.common.util.bag.Pair<long,CardType > pair = SmartOp.getSlotAndCardType(terminalIndex);
+                tr.gov.tubitak.uekae.esya.api.common.util.bag.Pair<long,CardType > pair = SmartOp.getSlotAndCardType(terminalName);
                 CardType cardType =pair.getmObj2();
                 long slotNumber = pair.getmObj1();
                 form.writeLog(String.Format("-->Kart Tipi={0}",cardType));
@@ -193,7 +188,7 @@ namespace Dongle
          public static List<TerminalCertificate> getSlotAndCardTypesx()
          {
              List<TerminalCertificate> result = new List<TerminalCertificate>();
-             long slotNumber = (long)-1;
+             long slotNumber = -1;
              CardType cardType = null;
              CardType[] cardTypes = CardType.getCardTypes();
              foreach (CardType tempCardType in cardTypes)
@@ -202,7 +197,7 @@ namespace Dongle
                  try
                  {
                      slotNumber = SmartOp.findSlotNumber(tempCardType, null);
-                     if (slotNumber != (long)-1)
+                     if (slotNumber != -1)
                      {
                          cardType = tempCardType;
                          IBaseSmartCard akisSmartCard = new P11SmartCard(cardType);

@@ -27,9 +27,7 @@ namespace tr.gov.tubitak.uekae.esya.api.cmssignature.example.util
     {
         public static string[] GetTerminals()
         {
-            string[] terminals = SmartOp.getCardTerminals();
-            return terminals;
-
+            return SmartOp.getCardTerminals();
         }
         /// <summary>
         /// Runs the helper and reads the List&lt;Terminal&gt; it writes as JSON. num is the attempt
@@ -259,7 +257,7 @@ namespace tr.gov.tubitak.uekae.esya.api.cmssignature.example.util
 
         //Terminal Certificate
         [MethodImpl(MethodImplOptions.Synchronized)]
-        public static List<TerminalCertificate> GetTerminalCertificate(string terminalIndex,out string serial)
+        public static List<TerminalCertificate> GetTerminalCertificate(string terminalName,out string serial)
         {
             // Synchronized on a static method locks on the SCManager type, so this method and
             // getSlotAndCardTypesx never run at the same time. Errors are logged and yield an
@@ -270,7 +268,7 @@ namespace tr.gov.tubitak.uekae.esya.api.cmssignature.example.util
             try
             {
                 //Slot Number ve Card Type  bilgisi eldeki terminalden getiriliyor.
-                var sandt = SmartOp.getSlotAndCardType(terminalIndex);
+                var sandt = SmartOp.getSlotAndCardType(terminalName);
                 CardType cardType = sandt.getmObj2();
                 TALRITEC.ClientListener.ListenerInstance.WriteBoardMessage($"-->Kart Tipi={cardType}");
                 long slotid = sandt.getmObj1();

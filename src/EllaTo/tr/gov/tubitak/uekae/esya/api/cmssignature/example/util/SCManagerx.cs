@@ -24,9 +24,7 @@ namespace tr.gov.tubitak.uekae.esya.api.cmssignature.example.util
     {
         public static string[] GetTerminals()
         {
-            string[] terminals = SmartOp.getCardTerminals();
-            return terminals;
-
+            return SmartOp.getCardTerminals();
         }
 
         /// <summary>
@@ -137,7 +135,7 @@ namespace tr.gov.tubitak.uekae.esya.api.cmssignature.example.util
         }
 
         //Terminal Certificate
-        public static List<TerminalCertificate> GetTerminalCertificate(string terminalIndex)
+        public static List<TerminalCertificate> GetTerminalCertificate(string terminalName)
         {
             // The string passed is the reader name from getCardTerminals. Every error is
             // swallowed, so a reader without a readable card yields an empty list.
@@ -146,7 +144,7 @@ namespace tr.gov.tubitak.uekae.esya.api.cmssignature.example.util
             try {
                 
                 //Slot Number ve Card Type  bilgisi eldeki terminalden getiriliyor.
-                var sandt = SmartOp.getSlotAndCardType(terminalIndex);
+                var sandt = SmartOp.getSlotAndCardType(terminalName);
                 // getmObj1 carries the slot id and getmObj2 the card type.
                 CardType cardType = sandt.getmObj2();
                 long slotid = sandt.getmObj1();
