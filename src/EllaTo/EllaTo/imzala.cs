@@ -7,7 +7,6 @@ using tr.gov.tubitak.uekae.esya.api.asn.x509;
 using tr.gov.tubitak.uekae.esya.api.cmssignature;
 using tr.gov.tubitak.uekae.esya.api.common.crypto;
 using tr.gov.tubitak.uekae.esya.api.cmssignature.attribute;
-using tr.gov.tubitak.uekae.esya.api.cades.example;
 using tr.gov.tubitak.uekae.esya.api.cades.example.testconstants;
 using tr.gov.tubitak.uekae.esya.api.smartcard.pkcs11;
 using tr.gov.tubitak.uekae.esya.api.infra.tlserror;
@@ -65,7 +64,6 @@ namespace EllaTo
             catch
             {
                 Console.WriteLine("Geçersiz Pin");
-                bytes = null;
                 bytes = new byte[256];
             }
         }
@@ -81,8 +79,7 @@ namespace EllaTo
             {
                 string msg = "";
                 Boolean signFlag = TestConstants.getCheckQCStatement();
-                List<byte[]> certList = new List<byte[]>();
-                certList = cm.getSignatureCertificate2(signFlag, !signFlag);
+                List<byte[]> certList = cm.getSignatureCertificate2(signFlag, !signFlag);
                 foreach (byte[] cert in certList)
                 {
                     ECertificate sertifika = new ECertificate(cert);
@@ -121,13 +118,12 @@ namespace EllaTo
             veri = veri.Replace("\0", null);
             veri = veri.Replace("\r", null);
             veri = veri.Replace("set sertifika ", null);
-            string datax = "";
-            int sertifcountx = 0;
-            int kdx = 0;
+            string yazi = "";
+            int numSert = 0;
+            int bulundu = 0;
 
             Boolean signFlag = TestConstants.getCheckQCStatement();
-            List<byte[]> certList = new List<byte[]>();
-            certList = SmartCardManager.getInstance().getSignatureCertificate2(signFlag, !signFlag);
+            List<byte[]> certList = SmartCardManager.getInstance().getSignatureCertificate2(signFlag, !signFlag);
             foreach (byte[] cert in certList)
             {
                 ECertificate sertifika = new ECertificate(cert);
@@ -136,19 +132,19 @@ namespace EllaTo
                 {
                     // Zero-based index of the match; -2 marks "searched and not found", separate
                     // from the initial -1 meaning "never set".
-                    sert = sertifcountx;
-                    datax = "Sertifika Bilgisi Set Edildi:" + veri.Replace("set sertifika ", null);
-                    kdx = 1;
+                    sert = numSert;
+                    yazi = "Sertifika Bilgisi Set Edildi:" + veri.Replace("set sertifika ", null);
+                    bulundu = 1;
                     break;
                 }
-                sertifcountx++;
+                numSert++;
             }
-            if (kdx == 0)
+            if (bulundu == 0)
             {
-                datax = "Sertifika Bilgisi Bulunamadı:" + veri.Replace("set sertifika ", null);
+                yazi = "Sertifika Bilgisi Bulunamadı:" + veri.Replace("set sertifika ", null);
                 sert = -2;
             }
-            return datax;
+            return yazi;
         }
         /// <summary>
         /// Signs only when a PIN has been set and SetSertifika has been called at least once. The
@@ -170,8 +166,7 @@ namespace EllaTo
                 }
                 if (pin != "0" && sert != -1)
                 {
-                    BESSign imzali = new BESSign();
-                    bytesSent = eReceteImzalaByte(byts, pin.ToString(), es);
+                    bytesSent = eReceteImzalaByte(byts, pin, es);
                 }
                 else { pin = "0"; }
             }
@@ -190,11 +185,11 @@ namespace EllaTo
         /// </summary>
         public static byte[] eReceteImzalaByte(byte[] fileData, string pin, ECertificate signingCert)
         {
-            var _asd = Directory.GetCurrentDirectory();
+            var currentDirectory = Directory.GetCurrentDirectory();
 
-            Context context = new Context(_asd);
+            Context context = new Context(currentDirectory);
 
-            context.Config = new Config(_asd + @"\Resources\xmlsignature-config.xml");
+            context.Config = new Config(currentDirectory + @"\Resources\xmlsignature-config.xml");
 
             XMLSignature signature = new XMLSignature(context);
             signature.SigningTime = DateTime.Now;
@@ -208,14 +203,10 @@ namespace EllaTo
             signature.addKeyInfo(signingCert);
             signature.sign(signer);
 
-            var dd = new MemoryStream();
-            signature.write(dd);
+            var imzali = new MemoryStream();
+            signature.write(imzali);
 
-            var fileby = StreamUtil.ReadToEnd(dd);
-            // The Base64 text is computed but the raw bytes are returned.
-            var b64Text = Convert.ToBase64String(fileby);
-
-            return fileby;
+            return StreamUtil.ReadToEnd(imzali);
         }
         /// <summary>
         /// Writes the input as UTF-8 to lisans\imzalanacak.xml beside the executable and signs that
@@ -224,20 +215,13 @@ namespace EllaTo
         public static byte[] xmlImzala(byte[] bytesx, string pin, ECertificate sertifika)
         {
             string applRoot = System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
-            string text = applRoot + @"\lisans\imzalanacak.xml";
-            string sign = applRoot + @"\lisans\imzalanan.xml";
-            string sign64 = applRoot + @"\lisans\imzalanan64.xml";
-            string password = pin;
-            string schemaVersion = "1.3.15";
-
-            string inputFile = text;
-            String returnedYAXml = null;
+            string inputFile = applRoot + @"\lisans\imzalanacak.xml";
             Byte[] bytesToSend = null;
             try
             {
                 //Creating the text to be signed
                 string data = System.Text.Encoding.UTF8.GetString(bytesx);
-                StreamWriter writer = new StreamWriter(text);
+                StreamWriter writer = new StreamWriter(inputFile);
                 writer.Write(data);
                 writer.Close();
                 writer.Dispose();
@@ -252,25 +236,20 @@ namespace EllaTo
                 signature.addDocument(inputFile, null, true);
                 //get signer
                 KeyOrSmartCardSignManager xmlSignManager = KeyOrSmartCardSignManager.Instance;
-                ECertificate cert_;
-                cert_ = sertifika;
-                BaseSigner signer = xmlSignManager.getSigner(password, cert_);
-                Boolean kok = Helper.IsValidCertificate(cert_);
+                BaseSigner signer = xmlSignManager.getSigner(pin, sertifika);
+                Helper.IsValidCertificate(sertifika);
                 //add key to the signature
-                signature.addKeyInfo(cert_);
+                signature.addKeyInfo(sertifika);
                 //sign
                 signature.sign(signer);
                 //store the signature
-                returnedYAXml = sign;
-                var dd = new MemoryStream();
-                signature.write(dd);
+                var imzali = new MemoryStream();
+                signature.write(imzali);
 
-                var fileby = StreamUtil.ReadToEnd(dd);
-                var imzalanmisBytebase64 = Convert.ToBase64String(fileby);
+                var imzalanmisBytebase64 = Convert.ToBase64String(StreamUtil.ReadToEnd(imzali));
 
                 // The return value is Base64 applied twice: the signature bytes are
                 // Base64-encoded, and that text is encoded again and returned as UTF-8 bytes.
-                string finalText = "<?xml version=\"1.0\" encoding=\"UTF-8\"?>" + Environment.NewLine + signature.Document.InnerXml;
                 byte[] array1 = System.Text.Encoding.UTF8.GetBytes(imzalanmisBytebase64);
                 string base64String = System.Convert.ToBase64String(array1);
                 bytesToSend = System.Text.Encoding.UTF8.GetBytes(base64String);
@@ -297,34 +276,30 @@ namespace EllaTo
         /// </summary>
         public static String getKartBilgileri()
         {
-            string msg = "";
             Boolean signFlag = TestConstants.getCheckQCStatement();
-            List<byte[]> certList = new List<byte[]>();
-            certList = SmartCardManager.getInstance().getSignatureCertificate2(signFlag, !signFlag);
+            List<byte[]> certList = SmartCardManager.getInstance().getSignatureCertificate2(signFlag, !signFlag);
             string msg3 = "[";
             foreach (byte[] cert in certList)
             {
                 ECertificate sertifika = new ECertificate(cert);
-                string String = sertifika.getSubject().stringValue();
-                if (!String.IsNullOrEmpty(String))
+                string subject = sertifika.getSubject().stringValue();
+                if (!String.IsNullOrEmpty(subject))
                 {
                     // Splitting on commas assumes no attribute value contains a comma; if several
                     // parts match, the last one wins.
-                    string[] virgullap = String.Split(',');
+                    string[] virgullap = subject.Split(',');
                     string num = "";
                     string name = "";
                     foreach (string lp in virgullap)
                     {
-                        int nmx = 0;
-                        int nox = 0;
-                        nox = lp.IndexOf("CN=");
-                        nmx = lp.IndexOf("SERIALNUMBER=");
+                        int cnIndex = lp.IndexOf("CN=");
+                        int serialIndex = lp.IndexOf("SERIALNUMBER=");
                         // The offsets 3 and 13 are the lengths of "CN=" and "SERIALNUMBER=", so
                         // the substring starts right after the key.
-                        if (nox > -1) { name = lp.Substring(nox + 3); }
-                        if (nmx > -1) { num = lp.Substring(nmx + 13); }
+                        if (cnIndex > -1) { name = lp.Substring(cnIndex + 3); }
+                        if (serialIndex > -1) { num = lp.Substring(serialIndex + 13); }
                     }
-                    msg3 += (msg3 == "[" ? "" : ",") + "{ \"KartBilgisi\" :" + JsonConvert.ToString(String) + ", \"KimlikNo\":" + JsonConvert.ToString(num) + " ,\"AdSoyad\":" + JsonConvert.ToString(name) + "}";
+                    msg3 += (msg3 == "[" ? "" : ",") + "{ \"KartBilgisi\" :" + JsonConvert.ToString(subject) + ", \"KimlikNo\":" + JsonConvert.ToString(num) + " ,\"AdSoyad\":" + JsonConvert.ToString(name) + "}";
                 }
             }
             msg3 += "]";
@@ -370,29 +345,26 @@ namespace EllaTo
         /// </summary>
         public static String CheckCardFromTcNo(String TcKimlikNo)
         {
-            string msg = "";
             string Sonuc = "";
             Boolean signFlag = TestConstants.getCheckQCStatement();
-            List<byte[]> certList = new List<byte[]>();
-            certList = SmartCardManager.getInstance().getSignatureCertificate2(signFlag, !signFlag);
+            List<byte[]> certList = SmartCardManager.getInstance().getSignatureCertificate2(signFlag, !signFlag);
             Boolean kartVar = false;
             int kartSayisi = 0;
             foreach (byte[] cert in certList)
             {
                 ECertificate sertifika = new ECertificate(cert);
-                string String = sertifika.getSubject().stringValue();
-                if (!String.IsNullOrEmpty(String))
+                string subject = sertifika.getSubject().stringValue();
+                if (!String.IsNullOrEmpty(subject))
                 {
                     kartSayisi++;
-                    string[] virgullap = String.Split(',');
+                    string[] virgullap = subject.Split(',');
                     string num = "";
                     foreach (string lp in virgullap)
                     {
-                        int nmx = 0;
-                        nmx = lp.IndexOf("SERIALNUMBER=");
-                        if (nmx > -1)
+                        int serialIndex = lp.IndexOf("SERIALNUMBER=");
+                        if (serialIndex > -1)
                         {
-                            num = lp.Substring(nmx + 13);
+                            num = lp.Substring(serialIndex + 13);
                             if (num == TcKimlikNo)
                             {
                                 kartVar = true;
@@ -452,9 +424,9 @@ namespace EllaTo
             EllaToResult SonucuDondur = new EllaToResult();
             try
             {
-                string[] aa = tr.gov.tubitak.uekae.esya.api.cmssignature.example.util.SCManager.GetTerminals();
+                string[] terminals = tr.gov.tubitak.uekae.esya.api.cmssignature.example.util.SCManager.GetTerminals();
                 
-                if (aa.Length < 1)
+                if (terminals.Length < 1)
                 {
                     SonucuDondur.ResultData = "";
                     SonucuDondur.ResultMesaj = "Lütfen cihazınızın hazır olduğundan emin olun!";
@@ -463,14 +435,14 @@ namespace EllaTo
                 else
                 {
                     List<TerminalListesi> setResultObject = new List<TerminalListesi>();
-                    var counterxyz = 0;
-                    foreach (string terminal_in_array in aa)
+                    var index = 0;
+                    foreach (string terminal_in_array in terminals)
                     {
-                        setResultObject.Add(new TerminalListesi { index = counterxyz, terminal_name = terminal_in_array });
-                        counterxyz++;
+                        setResultObject.Add(new TerminalListesi { index = index, terminal_name = terminal_in_array });
+                        index++;
                     }
                     
-                    SonucuDondur.ResultData = string.Join(",", aa);
+                    SonucuDondur.ResultData = string.Join(",", terminals);
                     SonucuDondur.ResultMesaj = "Terminaller Başarı ile Listelendi";
                     SonucuDondur.ResultType = ResultStatus.Basarili;
                     SonucuDondur.ResultObject = setResultObject;
@@ -494,9 +466,9 @@ namespace EllaTo
             EllaToResult SonucuDondur = new EllaToResult();
             try
             {
-                string[] aa = tr.gov.tubitak.uekae.esya.api.cmssignature.example.util.SCManager.GetTerminals();
+                string[] terminals = tr.gov.tubitak.uekae.esya.api.cmssignature.example.util.SCManager.GetTerminals();
                 
-                if (aa.Length < 1)
+                if (terminals.Length < 1)
                 {
                     SonucuDondur.ResultData = "";
                     SonucuDondur.ResultMesaj = "Lütfen cihazınızın hazır olduğundan emin olun!";
@@ -505,14 +477,14 @@ namespace EllaTo
                 else
                 {
                     List<TerminalListesi> setResultObject = new List<TerminalListesi>();
-                    var counterxyz = 0;
-                    foreach (string terminal_in_array in aa)
+                    var index = 0;
+                    foreach (string terminal_in_array in terminals)
                     {
-                        setResultObject.Add(new TerminalListesi { index = counterxyz, terminal_name = terminal_in_array });
-                        counterxyz++;
+                        setResultObject.Add(new TerminalListesi { index = index, terminal_name = terminal_in_array });
+                        index++;
                     }
 
-                    SonucuDondur.ResultData = string.Join(",", aa);
+                    SonucuDondur.ResultData = string.Join(",", terminals);
                     SonucuDondur.ResultMesaj = "Terminaller Başarı ile Listelendi";
                     SonucuDondur.ResultType = ResultStatus.Basarili;
                     SonucuDondur.ResultObject = setResultObject;
@@ -538,9 +510,9 @@ namespace EllaTo
             SmartCardManager cm = SmartCardManager.getInstance();
             try
             {
-                string[] aa = cm.GetTerminals();
+                string[] terminals = cm.GetTerminals();
                
-                if (aa.Length < 1)
+                if (terminals.Length < 1)
                 {
                     SonucuDondur.ResultData = "";
                     SonucuDondur.ResultMesaj = "Lütfen cihazınızın hazır olduğundan emin olun!";
@@ -549,14 +521,14 @@ namespace EllaTo
                 else
                 {
                     List<TerminalListesi> setResultObject = new List<TerminalListesi>();
-                    var counterxyz = 0;
-                    foreach (string terminal_in_array in aa)
+                    var index = 0;
+                    foreach (string terminal_in_array in terminals)
                     {
-                        setResultObject.Add(new TerminalListesi { index = counterxyz, terminal_name = terminal_in_array });
-                        counterxyz++;
+                        setResultObject.Add(new TerminalListesi { index = index, terminal_name = terminal_in_array });
+                        index++;
                     }
 
-                    SonucuDondur.ResultData = string.Join(",", aa);
+                    SonucuDondur.ResultData = string.Join(",", terminals);
                     SonucuDondur.ResultMesaj = "Terminaller Başarı ile Listelendi";
                     SonucuDondur.ResultType = ResultStatus.Basarili;
                     SonucuDondur.ResultObject = setResultObject;

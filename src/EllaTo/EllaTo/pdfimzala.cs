@@ -108,11 +108,11 @@ namespace EllaTo
             foreach (byte[] data in certs)
             {
                 ECertificate cert = new ECertificate(data);
-                String seriNumber = cert.getSubject().getCommonNameAttribute().ToString();
+                String name = cert.getSubject().getCommonNameAttribute().ToString();
 
                 // Only an exact, case-sensitive match counts, and when names repeat the first one
                 // wins.
-                if (veri == seriNumber) {
+                if (veri == name) {
                     sert = numSert;
                     yazi = "Sertifika Bilgisi Set Edildi:" + veri.Replace("set sertifika ", null);
                     bulundu = 1;                    
@@ -171,11 +171,7 @@ namespace EllaTo
 
 
             //Byte array sonucu cevirici
-            byte[] test = imzali.ToArray();
-
-
-
-            return test;
+            return imzali.ToArray();
 
         }
 
@@ -220,11 +216,7 @@ namespace EllaTo
 
 
             //Byte array sonucu cevirici
-            byte[] test = imzali.ToArray();
-
-
-
-            return test;
+            return imzali.ToArray();
 
         }
 
