@@ -102,9 +102,9 @@ namespace EllaTo
                 case ImzaEnums.MesajTipi.imzaDogrula:
                     // The null guard applies only to the ASCII branch. A null packageData with
                     // encoded "1" makes FromBase64String throw, and nothing here catches it.
-                    byte[] baysent = isBase64 ? Convert.FromBase64String(packageData) : Encoding.ASCII.GetBytes(packageData ?? string.Empty);
-                    ClientListener.ListenerInstance.WriteBoardMessage(baysent.Length.ToString());
-                    result = pdfimzala.validate(baysent);
+                    byte[] bytes = isBase64 ? Convert.FromBase64String(packageData) : Encoding.ASCII.GetBytes(packageData ?? string.Empty);
+                    ClientListener.ListenerInstance.WriteBoardMessage(bytes.Length.ToString());
+                    result = pdfimzala.validate(bytes);
                     break;
                 case ImzaEnums.MesajTipi.downloadSignedData:
                     result = downloadSignedDataPdf(packageData);
@@ -170,14 +170,12 @@ namespace EllaTo
         //Sertifikaları getirir
         public static EllaToResult getSertifikalar(decimal? terminal_index = -1)
         {
-            int gelenDegerimiz = -1;
-            EllaToResult result = null;
-            result = imzala.GetTerminalList();
+            EllaToResult result = imzala.GetTerminalList();
             // The cast assumes ResultObject holds a List<TerminalListesi>. Any other type throws
             // InvalidCastException here, outside the try block.
             if (result.ResultType == ImzaEnums.ResultStatus.Basarili && result.ResultObject != null && ((List<TerminalListesi>)(result.ResultObject)).Count > 1)
             {
-                if (terminal_index == (decimal)gelenDegerimiz)
+                if (terminal_index == -1)
                 {
                     result.ResultMesaj = "Birden fazla cihaz takılı olduğu için cihaz bilgisi göndermelisiniz!";
                     result.ResultType = ImzaEnums.ResultStatus.Hatali;
@@ -322,8 +320,8 @@ namespace EllaTo
             }
             if (process.ExitCode == 0)
             {
-                var data2 = File.ReadAllText(signedfileb64);
-                if (string.IsNullOrEmpty(data2))
+                var signedB64 = File.ReadAllText(signedfileb64);
+                if (string.IsNullOrEmpty(signedB64))
                 {
                     result.ResultData = "";
                     result.ResultMesaj = "İmzalama işlemi hata vermedi ancak imzalanan veri boş!";
@@ -331,7 +329,7 @@ namespace EllaTo
                 }
                 else
                 {
-                    result.ResultData = data2;
+                    result.ResultData = signedB64;
                     result.ResultMesaj = "Veri Başarı ile İmzalandı";
                     result.ResultType = ImzaEnums.ResultStatus.Basarili;
                 }
@@ -370,10 +368,10 @@ namespace EllaTo
                 // each other's certificate and PIN.
                 pdfimzala.sert = sertifikaDegeri;
                 pdfimzala.PIN_SMARTCARD = Pin;
-                var baysent = isFile ? Convert.FromBase64String(data) : Encoding.ASCII.GetBytes(data);
+                var bytes = isFile ? Convert.FromBase64String(data) : Encoding.ASCII.GetBytes(data);
                 try
                 {
-                    result = pdfimzala.SetVeri(baysent, null);
+                    result = pdfimzala.SetVeri(bytes, null);
                 }
                 catch (Exception ex)
                 {
@@ -422,10 +420,10 @@ namespace EllaTo
                 int.TryParse(Sertifika, out sertifikaDegeri);
                 imzala.sert = sertifikaDegeri;
                 imzala.pin = Pin;
-                var baysent = isFile ? Convert.FromBase64String(data) : Encoding.ASCII.GetBytes(data);
+                var bytes = isFile ? Convert.FromBase64String(data) : Encoding.ASCII.GetBytes(data);
                 try
                 {
-                    result = imzala.SetVeri(baysent, null);
+                    result = imzala.SetVeri(bytes, null);
                 }
                 catch (Exception ex)
                 {
@@ -462,14 +460,13 @@ namespace EllaTo
             EllaToResult result = new EllaToResult();
             try
             {
-                // Despite its name, this holds the full current working directory, and the config
-                // and signed.xml are resolved against it. Concurrent calls share and overwrite the
-                // same signed.xml.
-                var driveLetter = System.IO.Directory.GetCurrentDirectory();
-                Context ctx = new Context(driveLetter);
-                ctx.Config = new Config(driveLetter + "\\xmlsignature-config.xml");
-                File.WriteAllBytes(driveLetter + "\\signed.xml", System.Convert.FromBase64String(data));
-                XMLSignature signature = XMLSignature.parse(new FileDocument(new FileInfo(driveLetter + "\\signed.xml")), ctx);
+                // The config and signed.xml are resolved against the working directory. Concurrent
+                // calls share and overwrite the same signed.xml.
+                var currentDirectory = System.IO.Directory.GetCurrentDirectory();
+                Context ctx = new Context(currentDirectory);
+                ctx.Config = new Config(currentDirectory + "\\xmlsignature-config.xml");
+                File.WriteAllBytes(currentDirectory + "\\signed.xml", System.Convert.FromBase64String(data));
+                XMLSignature signature = XMLSignature.parse(new FileDocument(new FileInfo(currentDirectory + "\\signed.xml")), ctx);
                 ValidationResult validationResult = signature.verify();
 
                 ProValidationResult proValidationResult = new ProValidationResult
@@ -487,9 +484,8 @@ namespace EllaTo
                 string serializedResult = Newtonsoft.Json.JsonConvert.SerializeObject(proValidationResult, Newtonsoft.Json.Formatting.Indented);
                 result.ResultData = WebSockets.LibraryClasess.Base64Helper.Base64Encode(serializedResult);
                 result.ResultMesaj = validationResult.getMessage();
-                // The cast relies on ResultStatus having 1 for success and 0 for failure. Any
-                // non-VALID result, including incomplete, maps to 0.
-                result.ResultType = (ImzaEnums.ResultStatus)(validationResult.getResultType() == ValidationResultType.VALID ? 1 : 0);
+                // Any non-VALID result, including incomplete, is an error.
+                result.ResultType = validationResult.getResultType() == ValidationResultType.VALID ? ImzaEnums.ResultStatus.Basarili : ImzaEnums.ResultStatus.Hatali;
             }
             catch (Exception ex)
             {
@@ -507,13 +503,13 @@ namespace EllaTo
             EllaToResult result = new EllaToResult();
             try
             {
-                var driveLetter = System.IO.Directory.GetCurrentDirectory();
-                Context ctx = new Context(driveLetter);
+                var currentDirectory = System.IO.Directory.GetCurrentDirectory();
+                Context ctx = new Context(currentDirectory);
                 // This reads config from a Resources subfolder, unlike imzaDogrula, which reads it
                 // from the working directory itself.
-                ctx.Config = new Config(driveLetter + "\\Resources\\xmlsignature-config.xml");
-                File.WriteAllBytes(driveLetter + "\\signed.xml", System.Convert.FromBase64String(data));
-                XMLSignature signature = XMLSignature.parse(new FileDocument(new FileInfo(driveLetter + "\\signed.xml")), ctx);
+                ctx.Config = new Config(currentDirectory + "\\Resources\\xmlsignature-config.xml");
+                File.WriteAllBytes(currentDirectory + "\\signed.xml", System.Convert.FromBase64String(data));
+                XMLSignature signature = XMLSignature.parse(new FileDocument(new FileInfo(currentDirectory + "\\signed.xml")), ctx);
                 result.ResultData = Base64Helper.Base64Encode(signature.Document.InnerXml);
                 result.ResultMesaj = "";
                 result.ResultType = ImzaEnums.ResultStatus.Basarili;
@@ -532,12 +528,12 @@ namespace EllaTo
             EllaToResult result = new EllaToResult();
             try
             {
-                var driveLetter = System.IO.Directory.GetCurrentDirectory();
-                Context ctx = new Context(driveLetter);
-                File.WriteAllBytes(driveLetter + "\\signed.pdf", System.Convert.FromBase64String(data));
+                var currentDirectory = System.IO.Directory.GetCurrentDirectory();
+                Context ctx = new Context(currentDirectory);
+                File.WriteAllBytes(currentDirectory + "\\signed.pdf", System.Convert.FromBase64String(data));
                 // The PDF bytes are parsed with the XML signature parser, so non-XML content
                 // throws and lands in the catch block.
-                XMLSignature signature = XMLSignature.parse(new FileDocument(new FileInfo(driveLetter + "\\signed.pdf")), ctx);
+                XMLSignature signature = XMLSignature.parse(new FileDocument(new FileInfo(currentDirectory + "\\signed.pdf")), ctx);
                 result.ResultData = Base64Helper.Base64Encode(signature.Document.InnerXml);
                 result.ResultMesaj = "";
                 result.ResultType = ImzaEnums.ResultStatus.Basarili;

@@ -84,8 +84,7 @@ namespace TALRITEC
 
         private void button3_Click(object sender, EventArgs e)
         {
-            decimal x = default(decimal);
-            DongleStatics.Terminals = tr.gov.tubitak.uekae.esya.api.cmssignature.example.util.SCManager.StartCertificateFinder(x);
+            DongleStatics.Terminals = tr.gov.tubitak.uekae.esya.api.cmssignature.example.util.SCManager.StartCertificateFinder(0);
             SetTree(DongleStatics.Terminals);
         }
 

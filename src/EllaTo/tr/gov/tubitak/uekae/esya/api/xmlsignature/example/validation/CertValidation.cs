@@ -17,7 +17,7 @@ namespace tr.gov.tubitak.uekae.esya.api.xmlsignature.example.validation
         {
             try
             {
-                ValidationPolicy policy = new ValidationPolicy();
+                ValidationPolicy policy;
 
                 // The policy file is resolved under the ROOT_DIR inherited from SampleBase and
                 // must exist at that relative path.
